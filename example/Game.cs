@@ -74,8 +74,9 @@ public static class Game
             char[] row = new char[grid.GridDimX];
             foreach (Sphere sphere in spheres)
             {
+                if (sphere.y != y) continue;
                 Renderer renderer = sphere.GetComponent<Renderer>();
-                if (sphere.y == y) row[sphere.x] = renderer.enabled ? renderer.material.name[0] : '.';
+                row[sphere.x] = renderer.enabled ? renderer.material.name[0] : '.';
             }
             Console.WriteLine(new string(row));
         }
