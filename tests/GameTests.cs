@@ -27,12 +27,13 @@ public class GameTests
         return new[] { null, grid.Blue, grid.Red, grid.Yellow, grid.Green };
     }
 
-    // Waits for a projectile, gives it the colour of type and fires it straight up, at the sphere (7, 1).
-    void Fire(int type)
+    // Waits for a projectile, gives it the colour of type and fires it straight up from x, at first the sphere (7, 1).
+    void Fire(int type, float x = 0f)
     {
         Run(62);
         Projectile projectile = Projectiles().Single();
         projectile.Type = type;
+        projectile.transform.position = new Vector3(x, -4f, 0f);
         projectile.GetComponent<Renderer>().material = Materials()[type];
         Run(1, KeyCode.Space);
         Run(15);
@@ -128,13 +129,23 @@ public class GameTests
     public void AHitOnAnotherColourLeavesASphereOfItsColourInTheEmptyCellBelow()
     {
         Run(1);
-        int type = Spheres()[(7, 1)].State % 4 + 1;
+        int type = Enumerable.Range(1, 4).First(t => t != Spheres()[(7, 1)].State && t != Spheres()[(8, 1)].State);
         Fire(type);
         Sphere below = Spheres()[(7, 0)];
         Assert.Equal(type, below.State);
         Assert.True(below.GetComponent<Renderer>().enabled);
         Assert.Same(Materials()[type], below.GetComponent<Renderer>().material);
         Assert.DoesNotContain(Spheres().Values, s => s != below && s.State != 0 && s.ClusterNum == below.ClusterNum);
+        Assert.Empty(Projectiles());
+
+        // One that sticks beside a sphere of its colour joins its cluster, and they break together.
+        Fire(type, 1.2f);
+        Assert.Equal(type, Spheres()[(8, 0)].State);
+        Fire(type);
+        Assert.Equal(new[] { 0, 0 }, new[] { below.State, Spheres()[(8, 0)].State });
+
+        // One fired between two columns still hits.
+        Fire(type, 0.6f);
         Assert.Empty(Projectiles());
     }
 

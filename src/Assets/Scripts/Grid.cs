@@ -168,9 +168,9 @@ public class Grid : MonoBehaviour
         if (projectile)
         {
             float sqrDistance = (sphere2.transform.position - sphere1.transform.position).sqrMagnitude;
-            float radii = 0.5f/2f;
+            float radii = 0.5f*2f;
 
-            if (sqrDistance < radii)
+            if (sqrDistance < radii*radii)
             {
                 // Neighbour Same COlour
                 if (sphere2.Type == sphere1.State)
@@ -190,7 +190,8 @@ public class Grid : MonoBehaviour
                             m_Clusters.Add(new Cluster());
                             m_Clusters[(m_Clusters.Count) - 1].ClusterNum = m_Clusters.Count - 1;
                             m_Grid[newCoords.x, newCoords.y].ChangeState((sphere2.GetComponent<Renderer>().material), sphere2.Type);
-                            m_Clusters[(m_Clusters.Count) - 1].AddSphere(m_Grid[newCoords.x, newCoords.y]);
+                            ClearVisitedCells();
+                            AddSphereToCluster(newCoords, m_Clusters[(m_Clusters.Count) - 1]);
                             m_Grid[newCoords.x, newCoords.y].ClusterNum = m_Clusters.Count - 1;
                         }
                     }
