@@ -163,41 +163,41 @@ public class Grid : MonoBehaviour
             && coords.y < m_Grid.GetLength(1));
     }
 
-    public void HandleCollisionPair(Sphere sphere1, Projectile sphere2)
+    public void HandleCollisionPair(Sphere sphere, Projectile proj)
     {
         if (projectile)
         {
-            float sqrDistance = (sphere2.transform.position - sphere1.transform.position).sqrMagnitude;
+            float sqrDistance = (proj.transform.position - sphere.transform.position).sqrMagnitude;
             float radii = 0.5f*2f;
 
             if (sqrDistance < radii*radii)
             {
                 // Neighbour Same COlour
-                if (sphere2.Type == sphere1.State)
+                if (proj.Type == sphere.State)
                 {
                     // Colour the same - Break Cluster
-                    m_Clusters[sphere1.ClusterNum].BreakCluster();
+                    m_Clusters[sphere.ClusterNum].BreakCluster();
                 }
                 else// if Different Colour
                 {
-                    Vector3.Angle(sphere1.transform.position, sphere2.transform.position);
+                    Vector3.Angle(sphere.transform.position, proj.transform.position);
                     IntVector2 newCoords;
-                    newCoords.x = sphere1.x; newCoords.y = sphere1.y - 1;
+                    newCoords.x = sphere.x; newCoords.y = sphere.y - 1;
                     if (AreCoordsValid(newCoords))
                     {
                         if (m_Grid[newCoords.x, newCoords.y].State == 0)
                         {
                             m_Clusters.Add(new Cluster());
                             m_Clusters[(m_Clusters.Count) - 1].ClusterNum = m_Clusters.Count - 1;
-                            m_Grid[newCoords.x, newCoords.y].ChangeState((sphere2.GetComponent<Renderer>().material), sphere2.Type);
+                            m_Grid[newCoords.x, newCoords.y].ChangeState((proj.GetComponent<Renderer>().material), proj.Type);
                             ClearVisitedCells();
                             AddSphereToCluster(newCoords, m_Clusters[(m_Clusters.Count) - 1]);
                             m_Grid[newCoords.x, newCoords.y].ClusterNum = m_Clusters.Count - 1;
                         }
                     }
                 }
-                sphere2.transform.position = Vector3.one * 1000f;
-                GameObject.Destroy(sphere2.gameObject);
+                proj.transform.position = Vector3.one * 1000f;
+                GameObject.Destroy(proj.gameObject);
             }
         } 
     }
