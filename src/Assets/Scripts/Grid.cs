@@ -124,28 +124,28 @@ public class Grid : MonoBehaviour
         return false;
     }
 
-    void AddSphereToCluster(IntVector2 coords, Cluster Cluster)
+    void AddSphereToCluster(IntVector2 coords, Cluster cluster)
     {
         if (AreCoordsValid(coords) && !m_VisitedCells[coords.x, coords.y])
         {
             if (m_Grid[coords.x, coords.y].State != 0)
             {
-                if (Cluster.CanBeAdded(m_Grid[coords.x, coords.y].State))
+                if (cluster.CanBeAdded(m_Grid[coords.x, coords.y].State))
                 {
                     m_VisitedCells[coords.x, coords.y] = true;
-                    Cluster.AddSphere(m_Grid[coords.x, coords.y]);
+                    cluster.AddSphere(m_Grid[coords.x, coords.y]);
 
                     IntVector2 newCoords = new IntVector2(coords.x + 1, coords.y);
-                    AddSphereToCluster(newCoords, Cluster);
+                    AddSphereToCluster(newCoords, cluster);
 
                     newCoords.Set(coords.x - 1, coords.y);
-                    AddSphereToCluster(newCoords, Cluster);
+                    AddSphereToCluster(newCoords, cluster);
 
                     newCoords.Set(coords.x, coords.y + 1);
-                    AddSphereToCluster(newCoords, Cluster);
+                    AddSphereToCluster(newCoords, cluster);
 
                     newCoords.Set(coords.x, coords.y - 1);
-                    AddSphereToCluster(newCoords, Cluster);
+                    AddSphereToCluster(newCoords, cluster);
                 }
             }
             else
